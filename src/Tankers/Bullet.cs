@@ -80,3 +80,12 @@ namespace Tankers
 
     }
 }
+
+namespace Tankers
+{
+    public enum BulletType
+    {
+        player,
+        opponent
+    }
+}
