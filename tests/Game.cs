@@ -1,7 +1,9 @@
-// Shared start for the tests: a fresh scene "Main" (or "Test") built by the example, with its own
-// PlayerPrefs file.
+// Shared start for the tests: a fresh scene built by the example, with its own PlayerPrefs file,
+// driven through the example's own input calls (Host).
 using System;
 using System.IO;
+using System.Linq;
+using Tankers;
 using UnityEngine;
 using Xunit;
 
@@ -17,5 +19,56 @@ public static class Game
         Host.Release();
         if (name != null) PlayerPrefs.SetString(GameEnums.ProfileName, name);
         Host.Start(scene);
+    }
+
+    public static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
+    public static GameObject[] Named(string name) { return All<GameObject>().Where(o => o.name == name).ToArray(); }
+
+    public static bool Visible(string name) { return Named(name).Length > 0; }
+
+    public static T Get<T>(string name) { return Named(name).Single().GetComponent<T>(); }
+
+    /// <summary>Clicks Play until the round opens, taking "no thanks" on the video offer.</summary>
+    public static Player StartRound()
+    {
+        Assert.True(Host.Click("Play"));
+        if (Visible("VideoOfferPage")) Assert.True(Host.Click("NoThanks"));
+        Host.Wait(3.1f);
+        Assert.True(Visible("GamePage"));
+        return GameManager.MainPlayer;
+    }
+
+    /// <summary>What the game printed while the action ran.</summary>
+    public static string Log(Action action)
+    {
+        var old = Console.Out;
+        var text = new StringWriter();
+        Console.SetOut(text);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return text.ToString();
+    }
+
+    public static AIPlayer[] Opponents() { return All<AIPlayer>(); }
+}
+
+public static class Fights
+{
+    /// <summary>Holds the opponent still, distance units ahead of the tank.</summary>
+    public static void PutInFront(AIPlayer ai, BasePlayer tank, float distance)
+    {
+        ai.isActive = false;
+        ai.transform.position = tank.transform.position + tank.transform.up * distance;
+    }
+
+    /// <summary>The opponent's own cannon fires once from distance units below the tank, straight at it.</summary>
+    public static void OpponentHits(AIPlayer ai, BasePlayer tank)
+    {
+        ai.isActive = false;
+        ai.transform.rotation = Quaternion.identity;
+        ai.transform.position = tank.transform.position - new Vector3(0, 2.5f, 0);
+        ai.GetComponentInChildren<Canon>().generateBullet();
+        Host.Wait(0.1f);
     }
 }

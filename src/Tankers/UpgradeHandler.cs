@@ -151,9 +151,9 @@ namespace Tankers
         /// </summary>
         private void nextFun()
         {
-            // upgradeIndex must stay within 0 to 14, because every array read next is indexed by
+            // upgradeIndex stops at the last tank, 14, because every array read next is indexed by
             // it.
-            upgradeIndex++;
+            upgradeIndex = Mathf.Min(upgradeIndex + 1, tankNames.Length - 1);
             AssignPrices();
             CheckChars();
             resetIndexes();
@@ -184,7 +184,7 @@ namespace Tankers
         }
         private void prevFun()
         {
-            upgradeIndex--;
+            upgradeIndex = Mathf.Max(upgradeIndex - 1, 0);
             AssignPrices();
             CheckChars();
             resetIndexes();

@@ -149,6 +149,8 @@ namespace UnityEngine
         public const float Deg2Rad = 0.0174532924f;
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
