@@ -55,10 +55,28 @@ public static class Game
 
 public static class Fights
 {
-    /// <summary>Holds the opponent still, distance units ahead of the tank.</summary>
+    /// <summary>Holds every opponent still and quiet, in a row far apart, and takes the feeds away.</summary>
+    public static AIPlayer[] Freeze()
+    {
+        Game.Named("AmmoFeeds")[0].SetActive(false);
+        Game.Named("CannonFeeds")[0].SetActive(false);
+        AIPlayer[] ais = Game.Opponents();
+        for (int i = 0; i < ais.Length; i++)
+        {
+            ais[i].isActive = false;
+            ais[i].DisableShooting();
+            ais[i].RemoveTarget();
+            ais[i].transform.position = new Vector3(-40 + 20 * i, -40, 0);
+        }
+        Host.Wait(1.05f);
+        return ais;
+    }
+
+    /// <summary>Holds the opponent still, distance units ahead of the tank and facing away from it.</summary>
     public static void PutInFront(AIPlayer ai, BasePlayer tank, float distance)
     {
         ai.isActive = false;
+        ai.transform.rotation = tank.transform.rotation;
         ai.transform.position = tank.transform.position + tank.transform.up * distance;
     }
 

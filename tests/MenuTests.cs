@@ -77,7 +77,7 @@ public class OnlineTests
         Assert.True(Game.Visible("GamePage"));
 
         Host.Wait(1);
-        AIPlayer ai = Game.Opponents()[0];
+        AIPlayer ai = Fights.Freeze()[0];
         Fights.PutInFront(ai, GameManager.MainPlayer, 5);
         ai.health = 5;
         Assert.True(Host.Click("Fire"));

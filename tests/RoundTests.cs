@@ -11,6 +11,7 @@ public class RoundTests
     {
         Game.Open();
         Player player = Game.StartRound();
+        AiHandler.Instance.DestroyAllAIs();
         Host.Stick(1, 0);
         Host.Wait(6);
         Host.Release();
@@ -30,6 +31,7 @@ public class RoundTests
     {
         Game.Open();
         Player player = Game.StartRound();
+        AiHandler.Instance.DestroyAllAIs();
         Assert.True(Host.Click("Fire"));
         Assert.Single(Game.Named("PlayerBullet(Clone)"));
         Assert.Equal("49", Game.Get<Text>("Ammo").text);
@@ -54,6 +56,7 @@ public class RoundTests
     {
         Game.Open();
         Player player = Game.StartRound();
+        AiHandler.Instance.DestroyAllAIs();
         Host.Wait(0.6f);
         int bullets = player._bullets;
         Drop("AmmoFeed(Clone)", player);
