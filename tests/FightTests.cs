@@ -86,3 +86,59 @@ public class FightTests
         Assert.True(player.transform.position.y < 29);
     }
 }
+
+public class ScoreTests
+{
+    [Fact]
+    public void LeaderboardSortsPlayersByScoreAndANewBestIsSavedAndSubmitted()
+    {
+        Game.Open();
+        Player player = Game.StartRound();
+        AIPlayer[] ais = Fights.Freeze();
+        player.Score = 150;
+        Host.Wait(3.8f);
+        int[] scores = Enumerable.Range(0, 4).Select(i => int.Parse(Game.Get<Text>("Row" + i).text.Split(" : ")[1])).ToArray();
+        int[] all = ais.Select(a => a.Score).Append(150).OrderByDescending(s => s).ToArray();
+        Assert.Equal(all.Take(4), scores);
+        int rank = System.Array.IndexOf(all, 150) + 1;
+        Assert.Equal(System.Math.Min(rank, 5) + ". Tester : 150", Game.Get<Text>("PlayerStat").text);
+
+        Assert.True(Host.Click("HideLB"));
+        Assert.False(Game.Visible("LeaderBoard"));
+        Assert.True(Host.Click("LBButton"));
+        Assert.True(Game.Visible("LeaderBoard"));
+
+        Assert.Contains("[AdManager] SubmitScore 160", Game.Log(() => player.Score = 160));
+        Assert.Equal(160, PlayerPrefs.GetInt("bestScore"));
+        Assert.DoesNotContain("SubmitScore", Game.Log(() => player.Score = 10));
+        Assert.Equal(160, PlayerPrefs.GetInt("bestScore"));
+    }
+
+    [Fact]
+    public void OpponentHitsTakeFourAndDeathShowsTheResultAndPaysTwiceTheScore()
+    {
+        Game.Open();
+        Player player = Game.StartRound();
+        AIPlayer[] ais = Fights.Freeze();
+        StoreManager.AddCoins(100);
+        player.health = player.maxHealth - 30;
+        Host.Wait(0.02f);
+        float health = player.health;
+        Fights.OpponentHits(ais[0], player);
+        Assert.Equal(health - 4, player.health);
+
+        player.Score = 30;
+        player.kills = 2;
+        Fights.LastHit(ais[1], player);
+        Assert.True(Game.Visible("Explosion(Clone)"));
+        Host.Wait(1);
+        Assert.True(Game.Visible("ResultPage"));
+        Assert.Equal("Score : 30", Game.Get<Text>("Score").text);
+        Assert.Equal("Kills : 2", Game.Get<Text>("Kills").text);
+        Assert.Equal("Coins : 60", Game.Get<Text>("CoinsWon").text);
+        Assert.Equal(160, PlayerPrefs.GetInt(GameEnums.totalCoins));
+        Assert.Empty(Game.Opponents());
+        Assert.True(Host.Click("Menu"));
+        Assert.Contains("Your last Score : 30", Host.Show());
+    }
+}

@@ -16,6 +16,8 @@ public static class Game
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "tankers-test-" + Guid.NewGuid() + ".json");
         Engine.networkOff = false;
         StoreManager.totalCoins = 0;
+        GameManager.isChallengeMode = false;
+        UpgradeHandler.canReloadGame = false;
         Host.Release();
         if (name != null) PlayerPrefs.SetString(GameEnums.ProfileName, name);
         Host.Start(scene);
@@ -50,6 +52,13 @@ public static class Game
         return text.ToString();
     }
 
+    /// <summary>Opens the upgrades page on the first tank.</summary>
+    public static void FirstTank()
+    {
+        Assert.True(Host.Click("Upgrades"));
+        for (int i = 0; i < 15; i++) Host.Click("PrevTank");
+    }
+
     public static AIPlayer[] Opponents() { return All<AIPlayer>(); }
 }
 
@@ -78,6 +87,15 @@ public static class Fights
         ai.isActive = false;
         ai.transform.rotation = tank.transform.rotation;
         ai.transform.position = tank.transform.position + tank.transform.up * distance;
+    }
+
+    /// <summary>Brings the tank's health to 4 just after its regeneration tick, so one hit ends it.</summary>
+    public static void LastHit(AIPlayer ai, BasePlayer tank)
+    {
+        tank.health = tank.maxHealth - 30;
+        Host.Wait(0.02f);
+        tank.health = 4;
+        OpponentHits(ai, tank);
     }
 
     /// <summary>The opponent's own cannon fires once from distance units below the tank, straight at it.</summary>

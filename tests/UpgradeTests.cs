@@ -1,0 +1,119 @@
+using System.Linq;
+using Tankers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class UpgradeTests
+{
+    static string Text(string name) { return Game.Get<Text>(name).text; }
+
+    [Fact]
+    public void RetryReloadsToTheMenuOrEveryThirdPlayToUpgradesAndGoToUpgradeAlwaysDoes()
+    {
+        Game.Open();
+        Player player = Game.StartRound();
+        Fights.LastHit(Fights.Freeze()[0], player);
+        Host.Wait(1);
+        bool toUpgrades = GameManager.playsCount % 3 == 0;
+        Assert.True(Host.Click("Retry"));
+        Host.Wait(Host.Step);
+        Assert.Equal(toUpgrades, Game.Visible("UpgradesPage"));
+        Assert.Equal(!toUpgrades, Game.Visible("MenuPage"));
+
+        if (toUpgrades) Assert.True(Host.Click("Back"));
+        player = Game.StartRound();
+        Fights.LastHit(Fights.Freeze()[0], player);
+        Host.Wait(1);
+        Assert.True(Host.Click("GoToUpgrade"));
+        Host.Wait(Host.Step);
+        Assert.True(Game.Visible("UpgradesPage"));
+    }
+
+    [Fact]
+    public void BrowsingShowsEachTankAndStopsAtBothEnds()
+    {
+        Game.Open();
+        string log = Game.Log(() =>
+        {
+            Game.FirstTank();
+            Assert.Equal("Tecler", Text("Title"));
+            Assert.False(Game.Visible("PricePanel"));
+            Assert.Equal(0, UpgradeHandler.selectedUpgrade);
+            Assert.True(Game.Get<Button>("Tank0Skin1").interactable);
+            Assert.True(Host.Click("NextTank"));
+            Assert.Equal("Assaulto ", Text("Title"));
+            Assert.Equal("500", Text("Price"));
+            Assert.Equal(110f / 300, Game.Get<Image>("HealthBar").fillAmount, 3);
+            Assert.Equal(0.207f * 1000 / 300, Game.Get<Image>("BulletSpeedBar").fillAmount, 3);
+            Assert.False(Game.Get<Button>("Tank1Skin1").interactable);
+            for (int i = 0; i < 14; i++) Assert.True(Host.Click("NextTank"));
+            Assert.Equal("Calid ", Text("Title"));
+            Assert.Equal("7000", Text("Price"));
+        });
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void BuyingATankDeductsItsPriceUnlocksAndSelectsItOrSaysNotEnoughCoins()
+    {
+        Game.Open();
+        StoreManager.AddCoins(600);
+        Game.FirstTank();
+        Assert.True(Host.Click("NextTank"));
+        Assert.True(Host.Click("BuyTank"));
+        Assert.Equal("100", Text("CoinsTxt"));
+        Assert.Equal("110000000000000", PlayerPrefs.GetString(GameEnums.charactersBought));
+        Assert.Equal(1, UpgradeHandler.selectedUpgrade);
+        Assert.False(Game.Visible("PricePanel"));
+
+        Assert.True(Host.Click("NextTank"));
+        string log = Game.Log(() => Assert.True(Host.Click("BuyTank")));
+        Assert.Contains("Toast: Not enough coins", log);
+        Assert.Contains("[AdManager] BuyItem", log);
+        Assert.Equal(100, StoreManager.GetCoins());
+        Assert.Equal("110000000000000", PlayerPrefs.GetString(GameEnums.charactersBought));
+    }
+
+    [Fact]
+    public void BoughtSkinIsSavedAndDressesThePlayersTank()
+    {
+        Game.Open();
+        StoreManager.AddCoins(500);
+        Game.FirstTank();
+        Assert.True(Host.Click("Tank0Skin1"));
+        Assert.Equal("300", Text("SkinPrice"));
+        Assert.True(Host.Click("BuySkin"));
+        Assert.Equal(200, StoreManager.GetCoins());
+        Assert.Equal('1', PlayerPrefs.GetString(GameEnums.skinsBought)[1]);
+        Assert.True(Host.Click("Tank0Skin1"));
+        Assert.False(Game.Visible("SkinPricePanel"));
+        Assert.Equal(1, UpgradeHandler.selectedType);
+
+        Assert.True(Host.Click("PlayTank"));
+        if (Game.Visible("VideoOfferPage")) Assert.True(Host.Click("NoThanks"));
+        Host.Wait(3.1f);
+        Player player = GameManager.MainPlayer;
+        Assert.Equal("top0_1", player.transform.Find("Top").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("body0_1_0", player.GetComponent<SpriteRenderer>().sprite.name.Substring(0, 8) + "0");
+    }
+
+    [Fact]
+    public void WatchingTheOfferedVideoStartsTheRoundWithCannonStrength20()
+    {
+        Game.Open();
+        bool offered = false;
+        for (int start = 0; start < 3 && !offered; start++)
+        {
+            Host.Start();
+            Assert.True(Host.Click("Play"));
+            offered = Game.Visible("VideoOfferPage");
+            if (offered) Assert.True(Host.Click("Watch"));
+            Host.Wait(3.1f);
+        }
+        Assert.True(offered);
+        Assert.True(Game.Visible("GamePage"));
+        Assert.Equal(20, GameManager.MainPlayer._canonStrength);
+        Assert.True(GameManager.MainPlayer.canonsHave[1].gameObject.activeSelf);
+    }
+}
