@@ -32,6 +32,7 @@ public class FightTests
         Assert.True(Host.Click("Fire"));
         Host.Wait(0.3f);
         Assert.Equal(1, player.kills);
+        Assert.False(Game.Visible("Alert"));
         Assert.False(target.gameObject.activeSelf);
         Assert.Equal(3, Game.Named("HealthPack(Clone)").Length);
         Assert.Equal(4, Game.Opponents().Length);

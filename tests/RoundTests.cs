@@ -32,6 +32,7 @@ public class RoundTests
         Game.Open();
         Player player = Game.StartRound();
         AiHandler.Instance.DestroyAllAIs();
+        Game.Named("AmmoFeeds")[0].SetActive(false);
         Assert.True(Host.Click("Fire"));
         Assert.Single(Game.Named("PlayerBullet(Clone)"));
         Assert.Equal("49", Game.Get<Text>("Ammo").text);
@@ -105,5 +106,29 @@ public class RoundTests
         Assert.Equal(15, feeds.GetComponentsInChildren<Feed>().Length);
         Host.Wait(12);
         Assert.Equal(25, feeds.GetComponentsInChildren<Feed>().Length);
+    }
+
+    [Fact]
+    public void CannonTiersOnlyRiseAndHealthNeverPassesTheMaximum()
+    {
+        Game.Open();
+        Player player = Game.StartRound();
+        Host.Wait(0.6f);
+        player._canonStrength = 48;
+        Drop("CannonFeed(Clone)", player);
+        Assert.True(player.canonsHave[4].gameObject.activeSelf);
+        Assert.Equal(2, player.canonsHave[4].GetComponentsInChildren<Canon>().Length);
+        Assert.Equal("canon" + player.upgradeIndex + "_4", player.transform.Find("CanonSkin").GetComponent<SpriteRenderer>().sprite.name);
+        player._canonStrength = 10;
+        Drop("CannonFeed(Clone)", player);
+        Assert.True(player.canonsHave[4].gameObject.activeSelf);
+        Assert.True(Host.Click("Fire"));
+        Assert.Equal(2, Game.Named("PlayerBullet(Clone)").Length);
+
+        player.health = player.maxHealth;
+        HealthGenerator.instance.GenerateFeedIn(0, player.transform.position);
+        Host.Wait(0.05f);
+        Assert.Equal(player.maxHealth, player.health);
+        Assert.Equal(1, player.progressBar.fillAmount);
     }
 }

@@ -49,6 +49,8 @@ public class UpgradeTests
             Assert.False(Game.Get<Button>("Tank1Skin1").interactable);
             for (int i = 0; i < 14; i++) Assert.True(Host.Click("NextTank"));
             Assert.Equal("Calid ", Text("Title"));
+            Assert.True(Host.Click("NextTank"));
+            Assert.Equal("Calid ", Text("Title"));
             Assert.Equal("7000", Text("Price"));
         });
         Assert.DoesNotContain("Exception", log);
@@ -115,5 +117,32 @@ public class UpgradeTests
         Assert.True(Game.Visible("GamePage"));
         Assert.Equal(20, GameManager.MainPlayer._canonStrength);
         Assert.True(GameManager.MainPlayer.canonsHave[1].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ThePriceLabelIsThePriceAndSkinsAreStoredSixToATank()
+    {
+        Game.Open();
+        StoreManager.AddCoins(800);
+        Game.FirstTank();
+        Assert.True(Host.Click("NextTank"));
+        Game.Get<Text>("Price").text = "450";
+        Assert.True(Host.Click("BuyTank"));
+        Assert.Equal(350, StoreManager.GetCoins());
+
+        Assert.True(Host.Click("Tank1Skin4"));
+        Assert.Equal("300", Text("SkinPrice"));
+        Assert.True(Host.Click("Tank1Skin2"));
+        Assert.Equal("200", Text("SkinPrice"));
+        Assert.True(Host.Click("BuySkin"));
+        Assert.Equal(150, StoreManager.GetCoins());
+        string skins = PlayerPrefs.GetString(GameEnums.skinsBought);
+        Assert.Equal(90, skins.Length);
+        Assert.Equal(new[] { 0, 6, 8, 12 }, Enumerable.Range(0, 18).Where(i => skins[i] == '1').Take(4));
+
+        Assert.True(Host.Click("Tank1Skin1"));
+        Assert.True(Host.Click("BuySkin"));
+        Assert.Contains("Toast: Not enough coins", Game.Log(() => Host.Click("BuySkin")));
+        Assert.Equal(150, StoreManager.GetCoins());
     }
 }
