@@ -41,6 +41,21 @@ public static class Game
         return GameManager.MainPlayer;
     }
 
+    /// <summary>From a fresh menu, starts rounds (each followed by loaded) until the video offer shows and answers it with choice.</summary>
+    public static void UntilOffered(string choice, Action loaded)
+    {
+        bool offered = false;
+        for (int start = 0; start < 3 && !offered; start++)
+        {
+            Host.Start();
+            Assert.True(Host.Click("Play"));
+            offered = Visible("VideoOfferPage");
+            if (offered) Assert.True(Host.Click(choice));
+            loaded();
+        }
+        Assert.True(offered);
+    }
+
     /// <summary>What the game printed while the action ran.</summary>
     public static string Log(Action action)
     {

@@ -33,13 +33,8 @@ public class MenuTests
     public void PlayLoadsThreeSecondsAndEveryThirdStartOffersTheVideo()
     {
         Game.Open();
-        bool offered = false;
-        for (int start = 0; start < 3 && !offered; start++)
+        Game.UntilOffered("NoThanks", () =>
         {
-            Host.Start();
-            Assert.True(Host.Click("Play"));
-            offered = Game.Visible("VideoOfferPage");
-            if (offered) Assert.True(Host.Click("NoThanks"));
             Assert.True(Game.Visible("LoadingPage"));
             Host.Wait(2.9f);
             Assert.True(Game.Visible("LoadingPage"));
@@ -47,8 +42,7 @@ public class MenuTests
             Host.Wait(0.2f);
             Assert.True(Game.Visible("GamePage"));
             Assert.True(Game.Get<Canvas>("Joysticks").enabled);
-        }
-        Assert.True(offered);
+        });
     }
 }
 

@@ -97,23 +97,14 @@ public class UpgradeTests
         Host.Wait(3.1f);
         Player player = GameManager.MainPlayer;
         Assert.Equal("top0_1", player.transform.Find("Top").GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal("body0_1_0", player.GetComponent<SpriteRenderer>().sprite.name.Substring(0, 8) + "0");
+        Assert.StartsWith("body0_1_", player.GetComponent<SpriteRenderer>().sprite.name);
     }
 
     [Fact]
     public void WatchingTheOfferedVideoStartsTheRoundWithCannonStrength20()
     {
         Game.Open();
-        bool offered = false;
-        for (int start = 0; start < 3 && !offered; start++)
-        {
-            Host.Start();
-            Assert.True(Host.Click("Play"));
-            offered = Game.Visible("VideoOfferPage");
-            if (offered) Assert.True(Host.Click("Watch"));
-            Host.Wait(3.1f);
-        }
-        Assert.True(offered);
+        Game.UntilOffered("Watch", () => Host.Wait(3.1f));
         Assert.True(Game.Visible("GamePage"));
         Assert.Equal(20, GameManager.MainPlayer._canonStrength);
         Assert.True(GameManager.MainPlayer.canonsHave[1].gameObject.activeSelf);
