@@ -21,11 +21,12 @@ public class FightTests
 
         Fights.Freeze();
         AIPlayer target = ais[0];
-        Fights.PutInFront(target, player, 5);
+        Fights.PutInFront(target, player, 5.5f);
+        float health = target.health;
         Assert.True(Host.Click("Fire"));
         Host.Wait(0.3f);
         Assert.Equal(5, player.Score);
-        Assert.Equal(target.maxHealth - 5, target.health);
+        Assert.Equal(health - 5, target.health);
         Assert.True(target.GetComponentInChildren<Canon>().autoShooting);
 
         target.health = 5;

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Tankers;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -90,6 +91,7 @@ public static class Fights
             ais[i].isActive = false;
             ais[i].DisableShooting();
             ais[i].RemoveTarget();
+            ais[i].transform.DOKill();
             ais[i].transform.position = new Vector3(-40 + 20 * i, -40, 0);
         }
         Host.Wait(1.05f);
@@ -120,6 +122,8 @@ public static class Fights
         ai.transform.rotation = Quaternion.identity;
         ai.transform.position = tank.transform.position - new Vector3(0, 2.5f, 0);
         ai.GetComponentInChildren<Canon>().generateBullet();
+        // With no ammo, meeting the tank makes the opponent reload instead of firing on.
+        ai._bullets = 0;
         Host.Wait(0.1f);
     }
 }

@@ -72,7 +72,7 @@ public class OnlineTests
 
         Host.Wait(1);
         AIPlayer ai = Fights.Freeze()[0];
-        Fights.PutInFront(ai, GameManager.MainPlayer, 5);
+        Fights.PutInFront(ai, GameManager.MainPlayer, 5.5f);
         ai.health = 5;
         Assert.True(Host.Click("Fire"));
         Host.Wait(0.3f);

@@ -85,7 +85,7 @@ public class RoundTests
 
     static void Drop(string feed, Player player)
     {
-        Game.Named(feed).First().transform.position = player.transform.position;
+        Game.Named(feed).First(f => f.GetComponent<BoxCollider2D>().enabled).transform.position = player.transform.position;
         Host.Wait(0.05f);
     }
 
@@ -113,6 +113,7 @@ public class RoundTests
     {
         Game.Open();
         Player player = Game.StartRound();
+        AiHandler.Instance.DestroyAllAIs();
         Host.Wait(0.6f);
         player._canonStrength = 48;
         Drop("CannonFeed(Clone)", player);

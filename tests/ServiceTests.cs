@@ -27,7 +27,7 @@ public class ChallengeTests
         Host.Wait(3.1f);
         Assert.Equal("Destroy 1 Tanks", Details());
         AIPlayer ai = Fights.Freeze()[0];
-        Fights.PutInFront(ai, GameManager.MainPlayer, 5);
+        Fights.PutInFront(ai, GameManager.MainPlayer, 5.5f);
         ai.health = 5;
         Assert.True(Host.Click("Fire"));
         Complete();
