@@ -69,7 +69,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value; Save(); }
     }
 
-    public enum KeyCode { None, Alpha1, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Alpha1, UpArrow, RightArrow, LeftArrow }
 
     public static class Input
     {

@@ -11,10 +11,10 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component { }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        internal virtual Vector2 halfSize { get { return Vector2.zero; } }
+        internal abstract Vector2 halfSize { get; }
     }
 
     public class BoxCollider2D : Collider2D
