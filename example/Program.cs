@@ -30,14 +30,16 @@ public static class Host
         return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == name).ToArray();
     }
 
-    /// <summary>Clicks a visible button by its object's name, then runs one frame.</summary>
+    /// <summary>Clicks a visible button by its object's name, then runs one frame, and one more to start a scene it loads.</summary>
     public static bool Click(string name)
     {
         Button button = Active(name).Select(o => o.GetComponent<Button>()).FirstOrDefault(b => b != null && b.enabled && b.interactable);
         if (button == null) return false;
+        int loads = Engine.scenesLoaded;
         try { button.onClick.Invoke(); }
         catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
         Wait(Step);
+        if (Engine.scenesLoaded != loads) Wait(Step);
         return true;
     }
 

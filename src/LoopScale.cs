@@ -8,11 +8,12 @@ public class LoopScale : MonoBehaviour {
     [SerializeField]
     Ease _ease;
     /// <summary>
-    /// Completes any old tween before starting a new one, so re-enabling does not stack scale
-    /// loops.
+    /// Kills any old tween and goes back to the rest scale before starting a new one, so
+    /// re-enabling restarts one loop from the rest scale.
     /// </summary>
     void OnEnable () {
         transform.DOKill(true);
+        transform.localScale = Vector3.one;
         // The scale loops forever between its current scale and one plus the offset, one second
         // each way.
         transform.DOScale(Vector3.one + scale,1).SetDelay(delay).SetLoops(-1, LoopType.Yoyo).SetEase(_ease);

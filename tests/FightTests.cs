@@ -39,6 +39,12 @@ public class FightTests
         Assert.Equal(4, Game.Opponents().Length);
         Host.Wait(2);
         Assert.Equal(5, Game.Opponents().Length);
+        Assert.Equal(5, AiHandler.Instance.ais.Distinct().Count());
+        Assert.Equal(5, AiHandler.Instance.ais.Count);
+
+        for (int i = 0; i < 150; i++) AiHandler.Instance.StartCoroutine(AiHandler.Instance.CreateNewOne());
+        Host.Wait(2.05f);
+        Assert.DoesNotContain("You", Game.Opponents().Select(ai => ai._name));
     }
 
     [Fact]
@@ -140,7 +146,8 @@ public class ScoreTests
         Assert.Equal("Coins : 60", Game.Get<Text>("CoinsWon").text);
         Assert.Equal(160, PlayerPrefs.GetInt(GameEnums.totalCoins));
         Assert.Empty(Game.Opponents());
-        Assert.True(Host.Click("Menu"));
+        Assert.True(Host.Click("Retry"));
+        if (Game.Visible("UpgradesPage")) Assert.True(Host.Click("Back"));
         Assert.Contains("Your last Score : 30", Host.Show());
     }
 }

@@ -53,11 +53,13 @@ public class OnlineTests
     {
         Game.Open();
         Engine.networkOff = true;
-        Host.Wait(1.1f);
+        Host.Wait(3.9f);
         Assert.True(Host.Click("Online"));
         Assert.True(Game.Visible("NetAlert"));
         Assert.False(Game.Visible("LoadingPage"));
-        Host.Wait(3);
+        Host.Wait(2.5f);
+        Assert.True(Game.Visible("NetAlert"));
+        Host.Wait(0.6f);
         Assert.False(Game.Visible("NetAlert"));
 
         Engine.networkOff = false;

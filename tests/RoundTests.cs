@@ -115,6 +115,7 @@ public class RoundTests
         Player player = Game.StartRound();
         AiHandler.Instance.DestroyAllAIs();
         Host.Wait(0.6f);
+        Drop("AmmoFeed(Clone)", player);
         player._canonStrength = 48;
         Drop("CannonFeed(Clone)", player);
         Assert.True(player.canonsHave[4].gameObject.activeSelf);
@@ -123,8 +124,10 @@ public class RoundTests
         player._canonStrength = 10;
         Drop("CannonFeed(Clone)", player);
         Assert.True(player.canonsHave[4].gameObject.activeSelf);
+        int bullets = player._bullets;
         Assert.True(Host.Click("Fire"));
         Assert.Equal(2, Game.Named("PlayerBullet(Clone)").Length);
+        Assert.Equal((bullets - 1).ToString(), Game.Get<Text>("Ammo").text);
 
         player.health = player.maxHealth;
         HealthGenerator.instance.GenerateFeedIn(0, player.transform.position);

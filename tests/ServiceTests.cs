@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Tankers;
 using UnityEngine;
@@ -146,19 +147,28 @@ public class ServiceTests
     {
         Game.Open();
         int port = new System.Random().Next(20000, 60000);
-        string page = "<html>" + new string('x', 200) + "</html>";
+        string page = "<html>" + new string('x', 200) + "</html>", shortPage = "<html>short</html>";
         using (var listener = new HttpListener())
         {
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Task.Run(() =>
             {
-                var context = listener.GetContext();
-                byte[] body = Encoding.UTF8.GetBytes(page);
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                foreach (string text in new[] { page, shortPage })
+                {
+                    // Sent in two parts, the first 40 bytes a moment before the rest.
+                    var context = listener.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(text);
+                    int first = Math.Min(40, body.Length);
+                    context.Response.OutputStream.Write(body, 0, first);
+                    context.Response.OutputStream.Flush();
+                    Thread.Sleep(100);
+                    context.Response.OutputStream.Write(body, first, body.Length - first);
+                    context.Response.Close();
+                }
             });
             Assert.Equal(page.Substring(0, 80), UIHandler.Instance.GetHtmlFromUri("http://127.0.0.1:" + port + "/"));
+            Assert.Equal(shortPage, UIHandler.Instance.GetHtmlFromUri("http://127.0.0.1:" + port + "/"));
         }
         Assert.Equal(string.Empty, UIHandler.Instance.GetHtmlFromUri("http://127.0.0.1:" + port + "/"));
     }
@@ -167,21 +177,19 @@ public class ServiceTests
 public class SceneTests
 {
     [Fact]
-    public void PlayButtonPulsesForeverAndStaysInRangeWhenReEnabled()
+    public void PlayButtonPulsesForeverFromTheRestScaleWhenReEnabledAtItsLargest()
     {
         Game.Open();
         Transform play = Game.Named("Play")[0].transform;
+        while (play.localScale.x < 1.095f) Host.Wait(Host.Step);
+        Assert.True(Host.Click("Upgrades"));
+        Assert.True(Host.Click("Back"));
         float min = 2, max = 0;
-        for (int round = 0; round < 2; round++)
+        for (int i = 0; i < 240; i++)
         {
-            for (int i = 0; i < 240; i++)
-            {
-                Host.Wait(Host.Step);
-                min = Math.Min(min, play.localScale.x);
-                max = Math.Max(max, play.localScale.x);
-            }
-            Assert.True(Host.Click("Upgrades"));
-            Assert.True(Host.Click("Back"));
+            Host.Wait(Host.Step);
+            min = Math.Min(min, play.localScale.x);
+            max = Math.Max(max, play.localScale.x);
         }
         Assert.InRange(min, 0.99f, 1.02f);
         Assert.InRange(max, 1.08f, 1.101f);

@@ -14,13 +14,14 @@ namespace Tankers
         public static AiHandler Instance;
 
         /// <summary>
-        /// Opponent names; the leaderboard reads index 30, so keep at least 31.
+        /// Opponent names; index 30 is the player's "You", which the leaderboard reads, so
+        /// opponents draw from the ones before it.
         /// </summary>
         public static string[] aiNames = new string[]{
             "Rusty", "Blaze", "Nova", "Havoc", "Tusk", "Viper", "Dozer", "Ember", "Brick", "Comet",
             "Rook", "Gale", "Spike", "Onyx", "Rumble", "Flint", "Astra", "Bolt", "Crusher", "Dune",
             "Echo", "Fang", "Grit", "Hex", "Iron", "Jolt", "Krait", "Lynx", "Mauler", "Nitro",
-            "You", "Pike" };
+            "You" };
 
         public int randMaxScore = 200;
         public List<AIPlayer> ais;
@@ -52,7 +53,7 @@ namespace Tankers
             AIPlayer ai = LeanPool.Spawn(opponent).GetComponent<AIPlayer>();
             ai.transform.position = new Vector3(Random.Range(GameManager.bounderies[1], GameManager.bounderies[0]),
                                                 Random.Range(GameManager.bounderies[3], GameManager.bounderies[2]), 0);
-            ai._name = aiNames[Random.Range(0, aiNames.Length)];
+            ai._name = aiNames[Random.Range(0, aiNames.Length - 1)];
             ai.myName.text = ai._name;
             ai.Init();
             ais.Add(ai);
@@ -60,8 +61,9 @@ namespace Tankers
 
         public IEnumerator CreateNewOne()
         {
-            ais.RemoveAll(ai => ai == null || !ai.gameObject.activeSelf);
             yield return new WaitForSeconds(respawnDelay);
+            // The eliminated tank is despawned after this starts, so it is dropped after the wait.
+            ais.RemoveAll(ai => ai == null || !ai.gameObject.activeSelf);
             SpawnOne();
         }
 

@@ -91,13 +91,13 @@ namespace Tankers
 
         void ConnectionCheck()
         {
-            netAlert.SetActive(false);
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 GameManager.isNetActive = false;
             }
             else
             {
+                netAlert.SetActive(false);
                 GameManager.isNetActive = true;
                 // Once stopped, nothing sets isNetActive back to false for the life of this
                 // object.
@@ -354,10 +354,10 @@ namespace Tankers
                             //to parse the entire html document feel free to 
                             //adjust (probably stay under 300)
                             char[] cs = new char[80];
-                            // Slots the read leaves unfilled stay '\0' and are still appended, so
-                            // a read that succeeds always gives 80 characters.
-                            reader.Read(cs, 0, cs.Length);
-                            foreach (char ch in cs)
+                            // Reads until 80 characters or the end of the page, and appends only
+                            // the characters read.
+                            int count = reader.ReadBlock(cs, 0, cs.Length);
+                            foreach (char ch in new ArraySegment<char>(cs, 0, count))
                             {
                                 html += ch;
                             }

@@ -49,6 +49,8 @@ namespace UnityEngine
         internal static string activeScene = string.Empty;
         internal static double time;
         internal static long frame;
+        /// <summary>How many scene loads have run.</summary>
+        public static int scenesLoaded { get; private set; }
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static bool pointerHeld;
         internal static Vector3 pointer, pointerStart;
@@ -67,6 +69,7 @@ namespace UnityEngine
             coroutines.Clear();
             destroys.Clear();
             activeScene = name;
+            scenesLoaded++;
             suspended++;
             try { scenes[name](); }
             finally { suspended--; }
@@ -83,7 +86,7 @@ namespace UnityEngine
             if (offset.HasValue) pointer = pointerStart + (Vector3)offset.Value;
         }
 
-        /// <summary>One frame: Start, Update, invokes, coroutines, collisions, then destroys and a scene load.</summary>
+        /// <summary>One frame: Start, collisions, Update, invokes, coroutines, then destroys and a scene load.</summary>
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
@@ -92,6 +95,7 @@ namespace UnityEngine
             var scripts = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
             foreach (var mb in scripts)
                 if (Runs(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
+            Physics2D.Step();
             foreach (var mb in scripts)
                 if (Runs(mb) && mb.started) Send(mb, "Update");
             foreach (var call in invokes.ToArray())
@@ -106,7 +110,6 @@ namespace UnityEngine
                 if (!co.owner || !co.owner.gameObject.activeInHierarchy) { coroutines.Remove(co); continue; }
                 if (co.resumeAt <= time + 1e-6 && co.resumeFrame <= frame) Resume(co);
             }
-            Physics2D.Step();
             keysDown.Clear();
             foreach (var d in destroys.ToArray())
                 if (d.Key <= time + 1e-6) { destroys.Remove(d); DestroyNow(d.Value); }
