@@ -74,7 +74,7 @@ public static class Host
         foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == "UI"))
             foreach (var c in root.GetComponentsInChildren<Component>())
             {
-                if (c is Button && ((Button)c).interactable) text.AppendLine("[" + c.name + "]");
+                if (c is Button && ((Button)c).enabled && ((Button)c).interactable) text.AppendLine("[" + c.name + "]");
                 else if (c is InputField) text.AppendLine(c.name + ": " + ((InputField)c).text);
                 else if (c is Text && ((Text)c).enabled && c.name != "Label") text.AppendLine(c.name + ": " + ((Text)c).text);
                 else if (c is Image && (c.name.EndsWith("Bar"))) text.AppendLine(c.name + ": " + ((Image)c).fillAmount.ToString("0.00"));

@@ -30,15 +30,31 @@ public class SoundManager : MonoBehaviour
         SetMusicMute(PlayerPrefs.GetInt(muteMusicKey, 0) == 1);
     }
 
-    public void PlaySource1Clip(int clip, float delay) { PlayOn(0, clip, delay); }
-    public void PlaySource2Clip(int clip, float delay) { PlayOn(1, clip, delay); }
-    public void PlaySource3Clip(int clip, float delay, string label) { PlayOn(2, clip, delay); }
-    public void PlaySource4Clip(int clip, float delay) { PlayOn(3, clip, delay); }
+    public void PlaySource1Clip(int clip, float delay)
+    {
+        PlayOn(0, clip, delay);
+    }
 
+    public void PlaySource2Clip(int clip, float delay)
+    {
+        PlayOn(1, clip, delay);
+    }
+
+    public void PlaySource3Clip(int clip, float delay, string label)
+    {
+        PlayOn(2, clip, delay);
+    }
+
+    public void PlaySource4Clip(int clip, float delay)
+    {
+        PlayOn(3, clip, delay);
+    }
+
+    /// <summary>
+    /// Plays even while sound is off: the muted sources keep it silent.
+    /// </summary>
     void PlayOn(int source, int clip, float delay)
     {
-        if (ismutesound)
-            return;
         sources[source].clip = sourceClips[source].clips[clip];
         sources[source].PlayDelayed(delay);
     }

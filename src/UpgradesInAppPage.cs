@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The upgrades offer that the menu opens on every fifth visit. Its purchases go through the
-/// store (AdManager).
+/// The upgrades offer that the menu opens on every fifth visit.
 /// </summary>
 public class UpgradesInAppPage : MonoBehaviour
 {

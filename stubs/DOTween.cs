@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, OutQuad, OutCirc, InOutSine }
+    public enum Ease { OutQuad, OutCirc, InOutSine }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -18,7 +18,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool started, isFrom, relative;
+        internal bool started, isFrom;
         internal Action setUp;
         internal Action<float> apply;
 
@@ -30,7 +30,6 @@ namespace DG.Tweening
         public Tween From(bool isRelative = false)
         {
             isFrom = true;
-            relative = isRelative;
             setUp();
             started = true;
             apply(0);
@@ -41,7 +40,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
                 case Ease.OutCirc: return (float)Math.Sqrt(1 - (t - 1) * (t - 1));
                 case Ease.InOutSine: return (float)(1 - Math.Cos(Math.PI * t)) / 2;
                 default: return 1 - (1 - t) * (1 - t);
@@ -63,14 +61,14 @@ namespace DG.Tweening
             return done;
         }
 
-        internal static Tween Make<T>(object target, float duration, Func<T> get, Action<T> set, T end, Func<T, T, float, T> lerp, Func<T, T, T> add = null)
+        internal static Tween Make<T>(object target, float duration, Func<T> get, Action<T> set, T end, Func<T, T, float, T> lerp)
         {
             var tween = new Tween { target = target, duration = duration };
             T a = end, b = end;
             tween.setUp = () =>
             {
                 T current = get();
-                if (tween.isFrom) { a = tween.relative && add != null ? add(current, end) : end; b = current; }
+                if (tween.isFrom) { a = end; b = current; }
                 else { a = current; b = end; }
             };
             tween.apply = t => set(lerp(a, b, t));
@@ -101,43 +99,33 @@ namespace DG.Tweening
             }
         }
 
-        internal static void Kill(object target, bool complete)
+        internal static void Kill(object target)
         {
-            foreach (var tween in tweens.ToArray())
-            {
-                if (tween.target != target) continue;
-                tweens.Remove(tween);
-                if (complete && tween.loops >= 0)
-                {
-                    if (!tween.started) tween.setUp();
-                    tween.apply(tween.loopType == LoopType.Yoyo && tween.loops % 2 == 0 ? 0 : 1);
-                }
-            }
+            tweens.RemoveAll(tween => tween.target == target);
         }
     }
 
     public static class ShortcutExtensions
     {
         static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
-        static Vector3 Add(Vector3 a, Vector3 b) { return a + b; }
 
         public static Tween DOMove(this Transform t, Vector3 end, float duration)
         {
-            return Tween.Make(t, duration, () => t.position, v => t.position = v, end, Lerp, Add);
+            return Tween.Make(t, duration, () => t.position, v => t.position = v, end, Lerp);
         }
 
         public static Tween DOLocalMoveX(this Transform t, float end, float duration)
         {
-            return Tween.Make(t, duration, () => t.localPosition.x, x => t.localPosition = new Vector3(x, t.localPosition.y, t.localPosition.z), end, (a, b, k) => a + (b - a) * k, (a, b) => a + b);
+            return Tween.Make(t, duration, () => t.localPosition.x, x => t.localPosition = new Vector3(x, t.localPosition.y, t.localPosition.z), end, (a, b, k) => a + (b - a) * k);
         }
 
         public static Tween DOScale(this Transform t, Vector3 end, float duration)
         {
-            return Tween.Make(t, duration, () => t.localScale, v => t.localScale = v, end, Lerp, Add);
+            return Tween.Make(t, duration, () => t.localScale, v => t.localScale = v, end, Lerp);
         }
 
-        /// <summary>Stops the tweens of this transform; with complete, sets a finite one to its end first.</summary>
-        public static void DOKill(this Transform t, bool complete = false) { TweenDriver.Kill(t, complete); }
+        /// <summary>Stops the tweens of this transform where they are.</summary>
+        public static void DOKill(this Transform t, bool complete = false) { TweenDriver.Kill(t); }
 
         public static Tween DOBlendableColor(this Material m, Color end, float duration)
         {

@@ -82,8 +82,7 @@ public class FightTests
 
         AIPlayer bumper = ais[3];
         player.transform.position = new Vector3(30, 30, 0);
-        player.health = player.maxHealth - 30;
-        Host.Wait(0.02f);
+        Fights.JustAfterTick(player);
         float health = player.health;
         bumper._bullets = 0;
         Fights.PutInFront(bumper, player, 1.9f);
@@ -103,6 +102,7 @@ public class ScoreTests
         Game.Open();
         Player player = Game.StartRound();
         AIPlayer[] ais = Fights.Freeze();
+        for (int i = 0; i < ais.Length; i++) ais[i].Score = 100 + 20 * i;
         player.Score = 150;
         Host.Wait(3.8f);
         int[] scores = Enumerable.Range(0, 4).Select(i => int.Parse(Game.Get<Text>("Row" + i).text.Split(" : ")[1])).ToArray();
@@ -129,8 +129,7 @@ public class ScoreTests
         Player player = Game.StartRound();
         AIPlayer[] ais = Fights.Freeze();
         StoreManager.AddCoins(100);
-        player.health = player.maxHealth - 30;
-        Host.Wait(0.02f);
+        Fights.JustAfterTick(player);
         float health = player.health;
         Fights.OpponentHits(ais[0], player);
         Assert.Equal(health - 4, player.health);

@@ -32,7 +32,7 @@ public static class Game
 
     public static T Get<T>(string name) { return Named(name).Single().GetComponent<T>(); }
 
-    /// <summary>Clicks Play until the round opens, taking "no thanks" on the video offer.</summary>
+    /// <summary>Clicks Play once, takes "no thanks" if the video offer shows, and waits for the round to open.</summary>
     public static Player StartRound()
     {
         Assert.True(Host.Click("Play"));
@@ -106,16 +106,24 @@ public static class Fights
         ai.transform.position = tank.transform.position + tank.transform.up * distance;
     }
 
+    /// <summary>A second at full health, then 30 below it: the regeneration tick comes at once and the next a second later.</summary>
+    public static void JustAfterTick(BasePlayer tank)
+    {
+        tank.health = tank.maxHealth;
+        Host.Wait(1.05f);
+        tank.health = tank.maxHealth - 30;
+        Host.Wait(0.02f);
+    }
+
     /// <summary>Brings the tank's health to 4 just after its regeneration tick, so one hit ends it.</summary>
     public static void LastHit(AIPlayer ai, BasePlayer tank)
     {
-        tank.health = tank.maxHealth - 30;
-        Host.Wait(0.02f);
+        JustAfterTick(tank);
         tank.health = 4;
         OpponentHits(ai, tank);
     }
 
-    /// <summary>The opponent's own cannon fires once from distance units below the tank, straight at it.</summary>
+    /// <summary>The opponent's own cannon fires once from 2.5 units below the tank, straight at it.</summary>
     public static void OpponentHits(AIPlayer ai, BasePlayer tank)
     {
         ai.isActive = false;

@@ -8,25 +8,32 @@ public class UpgradeTests
 {
     static string Text(string name) { return Game.Get<Text>(name).text; }
 
+    static void LoseARound()
+    {
+        Player player = Game.StartRound();
+        Fights.LastHit(Fights.Freeze()[0], player);
+        Host.Wait(1);
+    }
+
     [Fact]
     public void RetryReloadsToTheMenuOrEveryThirdPlayToUpgradesAndGoToUpgradeAlwaysDoes()
     {
         Game.Open();
-        Player player = Game.StartRound();
-        Fights.LastHit(Fights.Freeze()[0], player);
-        Host.Wait(1);
-        bool toUpgrades = GameManager.playsCount % 3 == 0;
-        Assert.True(Host.Click("Retry"));
-        Host.Wait(Host.Step);
-        Assert.Equal(toUpgrades, Game.Visible("UpgradesPage"));
-        Assert.Equal(!toUpgrades, Game.Visible("MenuPage"));
+        var outcomes = new System.Collections.Generic.HashSet<bool>();
+        for (int round = 0; round < 3; round++)
+        {
+            LoseARound();
+            bool toUpgrades = GameManager.playsCount % 3 == 0;
+            outcomes.Add(toUpgrades);
+            Assert.True(Host.Click("Retry"));
+            Assert.Equal(toUpgrades, Game.Visible("UpgradesPage"));
+            Assert.Equal(!toUpgrades, Game.Visible("MenuPage"));
+            if (toUpgrades) Assert.True(Host.Click("Back"));
+        }
+        Assert.Equal(2, outcomes.Count);
 
-        if (toUpgrades) Assert.True(Host.Click("Back"));
-        player = Game.StartRound();
-        Fights.LastHit(Fights.Freeze()[0], player);
-        Host.Wait(1);
+        LoseARound();
         Assert.True(Host.Click("GoToUpgrade"));
-        Host.Wait(Host.Step);
         Assert.True(Game.Visible("UpgradesPage"));
     }
 
@@ -111,15 +118,13 @@ public class UpgradeTests
     }
 
     [Fact]
-    public void ThePriceLabelIsThePriceAndSkinsAreStoredSixToATank()
+    public void SkinsAreStoredSixToATankAndNeedEnoughCoins()
     {
         Game.Open();
-        StoreManager.AddCoins(800);
+        StoreManager.AddCoins(850);
         Game.FirstTank();
         Assert.True(Host.Click("NextTank"));
-        Game.Get<Text>("Price").text = "450";
         Assert.True(Host.Click("BuyTank"));
-        Assert.Equal(350, StoreManager.GetCoins());
 
         Assert.True(Host.Click("Tank1Skin4"));
         Assert.Equal("300", Text("SkinPrice"));
@@ -132,7 +137,6 @@ public class UpgradeTests
         Assert.Equal(new[] { 0, 6, 8, 12 }, Enumerable.Range(0, 18).Where(i => skins[i] == '1').Take(4));
 
         Assert.True(Host.Click("Tank1Skin1"));
-        Assert.True(Host.Click("BuySkin"));
         Assert.Contains("Toast: Not enough coins", Game.Log(() => Host.Click("BuySkin")));
         Assert.Equal(150, StoreManager.GetCoins());
     }

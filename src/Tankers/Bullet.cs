@@ -79,10 +79,7 @@ namespace Tankers
         }
 
     }
-}
 
-namespace Tankers
-{
     public enum BulletType
     {
         player,

@@ -53,7 +53,7 @@ namespace UnityEngine
         public static int scenesLoaded { get; private set; }
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static bool pointerHeld;
-        internal static Vector3 pointer, pointerStart;
+        internal static Vector3 pointer;
 
         /// <summary>Switches the device's network off; when false, the machine's interfaces decide.</summary>
         public static bool networkOff;
@@ -83,7 +83,7 @@ namespace UnityEngine
         public static void HoldPointer(Vector2? offset)
         {
             pointerHeld = offset.HasValue;
-            if (offset.HasValue) pointer = pointerStart + (Vector3)offset.Value;
+            if (offset.HasValue) pointer = offset.Value;
         }
 
         /// <summary>One frame: Start, collisions, Update, invokes, coroutines, then destroys and a scene load.</summary>

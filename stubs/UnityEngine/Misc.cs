@@ -17,7 +17,7 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -75,9 +75,8 @@ namespace UnityEngine
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
         public static bool GetMouseButton(int button) { return Engine.pointerHeld; }
+        /// <summary>Measured from where the held press began.</summary>
         public static Vector3 mousePosition { get { return Engine.pointer; } }
-        /// <summary>Where the press that is held began.</summary>
-        public static Vector3 pressPosition { get { return Engine.pointerStart; } }
     }
 
     public class Sprite : Object { }
@@ -112,8 +111,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class AudioClip : Object
