@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop and its host side: scene loading, the frame
-// (Start, Update, invokes, coroutines, collisions, destroys), messages sent by name, Instantiate's
+// (Start, collisions, Update, invokes, coroutines, destroys), messages sent by name, Instantiate's
 // copy of an object tree, and the settings a host gives (input, network, frame length).
 using System;
 using System.Collections;
