@@ -14,6 +14,16 @@ public class ChallengeTests
 {
     static string Details() { return Game.Get<Text>("Details").text; }
 
+    /// <summary>Starts the challenge after level saved ones and checks its briefing.</summary>
+    static void StartChallenge(int level, string details)
+    {
+        Game.Open();
+        PlayerPrefs.SetInt(GameEnums.challangesCompleted, level);
+        Assert.True(Host.Click("Challenge"));
+        Host.Wait(3.1f);
+        Assert.Equal(details, Details());
+    }
+
     static void Complete()
     {
         Host.Wait(7);
@@ -23,11 +33,7 @@ public class ChallengeTests
     [Fact]
     public void AChallengeMetPays200AndSavesTheNextLevelAndPastTheLastOneIsRandom()
     {
-        Game.Open();
-        PlayerPrefs.SetInt(GameEnums.challangesCompleted, 2);
-        Assert.True(Host.Click("Challenge"));
-        Host.Wait(3.1f);
-        Assert.Equal("Destroy 1 Tanks", Details());
+        StartChallenge(2, "Destroy 1 Tanks");
         AIPlayer ai = Fights.Freeze()[0];
         Fights.PutInFront(ai, GameManager.MainPlayer, 5.5f);
         ai.health = 5;
@@ -46,11 +52,7 @@ public class ChallengeTests
     [Fact]
     public void RetryAfterAChallengeStartsTheNextOne()
     {
-        Game.Open();
-        PlayerPrefs.SetInt(GameEnums.challangesCompleted, 1);
-        Assert.True(Host.Click("Challenge"));
-        Host.Wait(3.1f);
-        Assert.Equal("Score 20", Details());
+        StartChallenge(1, "Score 20");
         GameManager.MainPlayer.Score = 20;
         Complete();
         Assert.True(Host.Click("Next"));
@@ -61,11 +63,7 @@ public class ChallengeTests
     [Fact]
     public void SurvivingCountsDownFromTheBriefingsTime()
     {
-        Game.Open();
-        PlayerPrefs.SetInt(GameEnums.challangesCompleted, 0);
-        Assert.True(Host.Click("Challenge"));
-        Host.Wait(3.1f);
-        Assert.Equal("Survive for 10 seconds", Details());
+        StartChallenge(0, "Survive for 10 seconds");
         Assert.Equal("00:00:10", Game.Get<Text>("Timer").text);
         Fights.Freeze();
         Host.Wait(4);
