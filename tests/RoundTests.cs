@@ -64,8 +64,10 @@ public class RoundTests
         Assert.Equal(bullets + 10, player._bullets);
 
         player._canonStrength = 18;
-        Drop("CannonFeed(Clone)", player);
+        Drop("CannonFeed(Clone)", player, Host.Step);
         Assert.Equal(20, player._canonStrength);
+        Assert.True(Host.Click("Fire"));
+        Assert.Equal(bullets + 9, player._bullets);
         Assert.True(player.canonsHave[1].gameObject.activeSelf);
         Assert.False(player.canonsHave[0].gameObject.activeSelf);
         Assert.Equal("source4clip0", Game.Get<AudioSource>("Source4").clip.name);
@@ -83,10 +85,10 @@ public class RoundTests
         Assert.Equal(2, Game.Named("Coin").Length);
     }
 
-    static void Drop(string feed, Player player)
+    static void Drop(string feed, Player player, float wait = 0.05f)
     {
         Game.Named(feed).First(f => f.GetComponent<BoxCollider2D>().enabled).transform.position = player.transform.position;
-        Host.Wait(0.05f);
+        Host.Wait(wait);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop and its host side: scene loading, the frame
-// (Start, collisions, Update, invokes, coroutines, destroys), messages sent by name, Instantiate's
+// (Start, collisions, Start again, Update, invokes, coroutines, destroys), messages sent by name, Instantiate's
 // copy of an object tree, and the settings a host gives (input, network, frame length).
 using System;
 using System.Collections;
@@ -86,17 +86,15 @@ namespace UnityEngine
             if (offset.HasValue) pointer = offset.Value;
         }
 
-        /// <summary>One frame: Start, collisions, Update, invokes, coroutines, then destroys and a scene load.</summary>
+        /// <summary>One frame: Start, collisions, Start of what they woke, Update, invokes, coroutines, then destroys and a scene load.</summary>
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
             frame++;
-            var scripts = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
-            foreach (var mb in scripts)
-                if (Runs(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
+            StartNew();
             Physics2D.Step();
-            foreach (var mb in scripts)
+            foreach (var mb in StartNew())
                 if (Runs(mb) && mb.started) Send(mb, "Update");
             foreach (var call in invokes.ToArray())
             {
@@ -119,6 +117,15 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(name);
             }
+        }
+
+        /// <summary>Calls Start on each behaviour that is active and not started yet; returns all behaviours.</summary>
+        static MonoBehaviour[] StartNew()
+        {
+            var scripts = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+            foreach (var mb in scripts)
+                if (Runs(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
+            return scripts;
         }
 
         static bool Runs(MonoBehaviour mb) { return mb && mb.enabled && mb.gameObject.activeInHierarchy; }
