@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop and its host side: scene loading, the frame
-// (Start, collisions, Start again, Update, invokes, coroutines, destroys), messages sent by name, Instantiate's
-// copy of an object tree, and the settings a host gives (input, network, frame length).
+// (Start, collisions, Start of what they woke, Update, invokes, coroutines, destroys), messages
+// sent by name, Instantiate's copy of an object tree, and the settings a host gives (input,
+// network, frame length).
 using System;
 using System.Collections;
 using System.Collections.Generic;
