@@ -80,6 +80,8 @@ public class RoundTests
 
         int coins = Player.coinsEarned;
         player.transform.position = Game.Named("Coin")[0].transform.position;
+        Host.Wait(Host.Step);
+        player.transform.position += new Vector3(2, 0, 0);
         Host.Wait(0.6f);
         Assert.Equal(coins + 5, Player.coinsEarned);
         Assert.Equal(2, Game.Named("Coin").Length);

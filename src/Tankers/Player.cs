@@ -80,10 +80,9 @@ namespace Tankers
 				StartCoroutine (makeDamage (0.8f));
 				SoundManager.obj.PlaySource2Clip (1,0);
 			}
-			// The Collider removed here is the 3D type, while this collision is 2D.
 			if(hit.transform.CompareTag("Coin") && hit.transform)
 			{
-				Destroy (hit.gameObject.GetComponent<Collider>());
+				Destroy (hit.gameObject.GetComponent<Collider2D>());
 				hit.gameObject.GetComponent<Coin>().StartCoroutine(hit.gameObject.GetComponent<Coin>().Attract(transform));
 				// Each coin counts as 5 toward the session coin total.
 				coinsEarned += 5;

@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Component { }
-
     public class Rigidbody2D : Component { }
 
     public abstract class Collider2D : Behaviour
