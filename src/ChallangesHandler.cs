@@ -57,8 +57,8 @@ public class ChallangesHandler : MonoBehaviour
         if (_challanges[challengeLevel].taregetScore > 0)
         {
             InvokeRepeating("ValidateScore", 6, 1);
-            // If several goals are set, all of them run, but the last one set decides the briefing
-            // text.
+            // If several goals are set, all of them run until one is met, but the last one set
+            // decides the briefing text.
             detailsTxt.text = "Score " + _challanges[challengeLevel].taregetScore + string.Empty;
         }
 
@@ -77,7 +77,7 @@ public class ChallangesHandler : MonoBehaviour
         tsp = tsp.Subtract(ts);
         timerTxt.text = tsp.ToString();
 
-        // On success: hide the player, show the result page, grant 200 coins, stop this check and
+        // On success: hide the player, show the result page, grant 200 coins, stop every check and
         // save the next level.
         if (tsp.TotalSeconds <= 0)
         {
@@ -88,7 +88,7 @@ public class ChallangesHandler : MonoBehaviour
             UIHandler.Instance.pagesInfo[2].fields[2].text = "Coins : " + 200;
 
             StoreManager.AddCoins(200);
-            CancelInvoke("RunTimer");
+            CancelInvoke();
 
             challengeLevel++;
             PlayerPrefs.SetInt(GameEnums.challangesCompleted, challengeLevel);
@@ -117,7 +117,7 @@ public class ChallangesHandler : MonoBehaviour
             UIHandler.Instance.pagesInfo[2].fields[2].text = "Coins : " + 200;
 
             StoreManager.AddCoins(200);
-            CancelInvoke("ValidateScore");
+            CancelInvoke();
 
 
             challengeLevel++;
@@ -144,7 +144,7 @@ public class ChallangesHandler : MonoBehaviour
             UIHandler.Instance.pagesInfo[2].fields[2].text = "Coins : " + 200;
 
             StoreManager.AddCoins(200);
-            CancelInvoke("ValidateKills");
+            CancelInvoke();
             challengeLevel++;
             PlayerPrefs.SetInt(GameEnums.challangesCompleted, challengeLevel);
 

@@ -19,13 +19,12 @@ public class HealthGenerator : MonoBehaviour
 	public void GenerateFeedIn(int score,Vector3 area)
 	{
 		for (int i = 0; i < 3; i++) {
-			// Pickups come from the pool but are then destroyed after 10 seconds instead of being
-			// returned to the pool.
+			// Pickups come from the pool and go back to it after 10 seconds.
 			GameObject obj = LeanPool.Spawn (health);
 			obj.transform.position = GetRandomPosIn (area,score*2);
 			obj.transform.DOMove (area, 0.8f).From().SetEase (Ease.OutCirc);
 			obj.transform.SetParent (transform);
-			Destroy (obj, 10);
+			LeanPool.Despawn (obj, 10);
 		}
 	}
 

@@ -14,8 +14,8 @@ public class LoopScale : MonoBehaviour {
     void OnEnable () {
         transform.DOKill(true);
         transform.localScale = Vector3.one;
-        // The scale loops forever between its current scale and one plus the offset, one second
+        // The scale loops forever between its current scale and one plus the offset, time seconds
         // each way.
-        transform.DOScale(Vector3.one + scale,1).SetDelay(delay).SetLoops(-1, LoopType.Yoyo).SetEase(_ease);
+        transform.DOScale(Vector3.one + scale,time).SetDelay(delay).SetLoops(-1, LoopType.Yoyo).SetEase(_ease);
     }	
 }

@@ -43,6 +43,11 @@ public class SnakeTest : MonoBehaviour
                 direction = Vector3.left;
                 transform.rotation = Quaternion.Euler(0, 0, 90);
             }
+            else if (Input.GetKeyDown(KeyCode.DownArrow))
+            {
+                direction = Vector3.down;
+                transform.rotation = Quaternion.Euler(0, 0, 180);
+            }
             transform.position += direction * speed;
             // This is published after moving, so followers chase the leader's current position.
             oldPos = transform.position;

@@ -1,5 +1,6 @@
 // Replacement for Lean Pool (Lean.Pool.LeanPool), written from its callers here: Spawn hands out a
-// despawned copy of the prefab, else a new one; Despawn deactivates a copy for reuse.
+// despawned copy of the prefab, else a new one; Despawn deactivates a copy for reuse, at once or
+// after a delay.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,8 +31,9 @@ namespace Lean.Pool
             return copy;
         }
 
-        public static void Despawn(GameObject obj)
+        public static void Despawn(GameObject obj, float delay = 0)
         {
+            if (delay > 0) { Engine.After(delay, () => { if (obj) Despawn(obj); }); return; }
             obj.SetActive(false);
             GameObject prefab;
             if (!prefabOf.TryGetValue(obj, out prefab)) return;

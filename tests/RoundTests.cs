@@ -131,7 +131,7 @@ public class RoundTests
         int bullets = player._bullets;
         Assert.True(Host.Click("Fire"));
         Assert.Equal(2, Game.Named("PlayerBullet(Clone)").Length);
-        Assert.Equal((bullets - 1).ToString(), Game.Get<Text>("Ammo").text);
+        Assert.Equal((bullets - 2).ToString(), Game.Get<Text>("Ammo").text);
 
         player.health = player.maxHealth;
         HealthGenerator.instance.GenerateFeedIn(0, player.transform.position);

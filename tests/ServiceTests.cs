@@ -61,6 +61,20 @@ public class ChallengeTests
     }
 
     [Fact]
+    public void AChallengeWithTwoGoalsEndsAtTheFirstOneMet()
+    {
+        Game.Open();
+        ChallangesHandler.instance._challanges = new[] { new ChallangeData { taregetScore = 5, targetsToKill = 1 }, new ChallangeData { timeToSurvive = 100 } };
+        Assert.True(Host.Click("Challenge"));
+        Host.Wait(3.1f);
+        GameManager.MainPlayer.Score = 5;
+        Complete();
+        Host.Wait(2);
+        Assert.Equal(200, StoreManager.GetCoins());
+        Assert.Equal(1, PlayerPrefs.GetInt(GameEnums.challangesCompleted));
+    }
+
+    [Fact]
     public void SurvivingCountsDownFromTheBriefingsTime()
     {
         StartChallenge(0, "Survive for 10 seconds");

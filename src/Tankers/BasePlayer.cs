@@ -272,7 +272,7 @@ namespace Tankers
                 foreach (Canon refs in canonRefs)
                 {
 
-                    // Each cannon keeps its own ammo count, so it is re-read after a refill.
+                    // Each cannon keeps a copy of the ammo count, so it is re-read after a refill.
                     refs.AssignBullets();
                 }
             }

@@ -40,7 +40,7 @@ namespace Tankers
 
                 if (col2d.transform.CompareTag("Player"))
                 {
-                    master.Score += 5;
+                    if (master) master.Score += 5;
                     DestroyMe();
                 }
                 if (col2d.transform.CompareTag("PlayerBullet") || col2d.transform.CompareTag("OppBullet"))
@@ -55,7 +55,7 @@ namespace Tankers
                 // Player bullets score on opponents and are only cancelled by opponent bullets.
                 if (col2d.transform.CompareTag("Opponent"))
                 {
-                    master.Score += 5;
+                    if (master) master.Score += 5;
                     DestroyMe();
                 }
 

@@ -45,8 +45,8 @@ namespace Tankers
         {
             if (!autoShooting)
                 return;
-            // The timer only advances while there is ammo, so an empty cannon stops firing.
-            if (bulletsHave > 0)
+            // The timer only advances while the owner has ammo, so an empty tank stops firing.
+            if (player._bullets > 0)
             {
                 sec += Time.deltaTime;
             }
@@ -69,7 +69,7 @@ namespace Tankers
             newBullet.SetSkin();
             newBullet.direction = transform.up;
 
-            bulletsHave--;
+            bulletsHave = player._bullets - 1;
             // Writing the count back to the owner keeps all cannons sharing one ammo total.
             bulletsHave = Mathf.Clamp(bulletsHave, 0, 100000);
             player._bullets = bulletsHave;

@@ -45,7 +45,7 @@ namespace Tankers
 
         public void generateBullet()
         {
-            // Bullets from here have no master, so their hit scoring would fail on a null owner.
+            // Bullets from here have no master, so their hits score for no one.
             Bullet newBullet = Instantiate(bullet, transform.position + (transform.up * 2), transform.rotation);
             newBullet.direction = transform.up;
             newBullet.GetComponent<SpriteRenderer>().sprite = skin;

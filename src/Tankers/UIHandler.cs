@@ -63,6 +63,7 @@ namespace Tankers
             // Polls reachability every 3 seconds after a 1 second wait; ConnectionCheck cancels
             // itself on the first reachable result.
             InvokeRepeating("ConnectionCheck", 1, 3);
+            playerNameTxt.text = PlayerPrefs.GetString(GameEnums.ProfileName,"Your Name");
             if (UpgradeHandler.canReloadGame)
             {
                 // The flag is cleared after use, so the next scene load opens the menu instead of
@@ -79,7 +80,6 @@ namespace Tankers
             {
                 ShowPage(0);
             }
-            playerNameTxt.text = PlayerPrefs.GetString(GameEnums.ProfileName,"Your Name");
             assignPrices();
         }
 

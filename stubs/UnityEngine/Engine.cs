@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop and its host side: scene loading, the frame
-// (Start, collisions, Start of what they woke, Update, invokes, coroutines, destroys), messages
-// sent by name, Instantiate's copy of an object tree, and the settings a host gives (input,
-// network, frame length).
+// (Start, collisions, Start of what they woke, Update, invokes, coroutines, delayed calls,
+// destroys), messages sent by name, Instantiate's copy of an object tree, and the settings a host
+// gives (input, network, frame length).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,6 +31,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Call { owner = this, method = methodName, due = Engine.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Call { owner = this, method = methodName, due = Engine.time + time, rate = repeatRate }); }
+        public void CancelInvoke() { Engine.invokes.RemoveAll(c => c.owner == (object)this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(c => c.owner == (object)this && c.method == methodName); }
     }
 
@@ -43,6 +44,7 @@ namespace UnityEngine
         internal static readonly List<Call> invokes = new List<Call>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<double, Object>> destroys = new List<KeyValuePair<double, Object>>();
+        static readonly List<KeyValuePair<double, Action>> delayed = new List<KeyValuePair<double, Action>>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int suspended;
@@ -69,6 +71,7 @@ namespace UnityEngine
             invokes.Clear();
             coroutines.Clear();
             destroys.Clear();
+            delayed.Clear();
             activeScene = name;
             scenesLoaded++;
             suspended++;
@@ -87,7 +90,7 @@ namespace UnityEngine
             if (offset.HasValue) pointer = offset.Value;
         }
 
-        /// <summary>One frame: Start, collisions, Start of what they woke, Update, invokes, coroutines, then destroys and a scene load.</summary>
+        /// <summary>One frame: Start, collisions, Start of what they woke, Update, invokes, coroutines, then delayed calls, destroys and a scene load.</summary>
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
@@ -110,6 +113,8 @@ namespace UnityEngine
                 if (co.resumeAt <= time + 1e-6 && co.resumeFrame <= frame) Resume(co);
             }
             keysDown.Clear();
+            foreach (var d in delayed.ToArray())
+                if (d.Key <= time + 1e-6) { delayed.Remove(d); d.Value(); }
             foreach (var d in destroys.ToArray())
                 if (d.Key <= time + 1e-6) { destroys.Remove(d); DestroyNow(d.Value); }
             if (pendingScene != null)
@@ -218,6 +223,9 @@ namespace UnityEngine
             if (!was && now) Activate(go);
             else if (was && !now) Deactivate(go);
         }
+
+        /// <summary>Runs the action after t seconds, before that frame's destroys; a scene load drops it.</summary>
+        internal static void After(float t, Action action) { delayed.Add(new KeyValuePair<double, Action>(time + t, action)); }
 
         internal static void Destroy(Object obj, float t)
         {

@@ -69,7 +69,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value; Save(); }
     }
 
-    public enum KeyCode { Alpha1, UpArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Alpha1, UpArrow, RightArrow, LeftArrow, DownArrow }
 
     public static class Input
     {
