@@ -66,7 +66,8 @@ namespace Tankers
       base.OnCollisionEnter2D(col2d);
       if (col2d.transform.CompareTag("PlayerBullet"))
       {
-        this.target = col2d.gameObject.GetComponent<Bullet>().master.transform;
+        if ((Object) col2d.gameObject.GetComponent<Bullet>().master != (Object) null)
+          this.target = col2d.gameObject.GetComponent<Bullet>().master.transform;
         this.EnableShooting(true);
         this.StartCoroutine(this.makeDamage(0.1f, true));
       }
