@@ -1,6 +1,6 @@
 // Replacement for Lean Pool (Lean.Pool.LeanPool), written from its callers here: Spawn hands out a
 // despawned copy of the prefab, else a new one; Despawn deactivates a copy for reuse, at once or
-// after a delay.
+// after a delay, unless the copy was spawned again meanwhile.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,8 @@ namespace Lean.Pool
     {
         static readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
         static readonly Dictionary<GameObject, List<GameObject>> despawned = new Dictionary<GameObject, List<GameObject>>();
+        // Counts each copy's spawns, so a delayed despawn left from an earlier spawn is dropped.
+        static readonly Dictionary<GameObject, int> spawns = new Dictionary<GameObject, int>();
 
         public static GameObject Spawn(GameObject prefab)
         {
@@ -23,6 +25,7 @@ namespace Lean.Pool
                     GameObject reused = free[0];
                     free.RemoveAt(0);
                     reused.SetActive(true);
+                    spawns[reused] = Spawns(reused) + 1;
                     return reused;
                 }
             }
@@ -33,12 +36,20 @@ namespace Lean.Pool
 
         public static void Despawn(GameObject obj, float delay = 0)
         {
-            if (delay > 0) { Engine.After(delay, () => { if (obj) Despawn(obj); }); return; }
+            int spawn = Spawns(obj);
+            if (delay > 0) { Engine.After(delay, () => { if (obj && Spawns(obj) == spawn) Despawn(obj); }); return; }
             obj.SetActive(false);
             GameObject prefab;
             if (!prefabOf.TryGetValue(obj, out prefab)) return;
             if (!despawned.ContainsKey(prefab)) despawned[prefab] = new List<GameObject>();
             if (!despawned[prefab].Contains(obj)) despawned[prefab].Add(obj);
+        }
+
+        static int Spawns(GameObject obj)
+        {
+            int count;
+            spawns.TryGetValue(obj, out count);
+            return count;
         }
     }
 }
