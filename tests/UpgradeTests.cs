@@ -54,6 +54,9 @@ public class UpgradeTests
             Assert.Equal(110f / 300, Game.Get<Image>("HealthBar").fillAmount, 3);
             Assert.Equal(0.207f * 1000 / 300, Game.Get<Image>("BulletSpeedBar").fillAmount, 3);
             Assert.False(Game.Get<Button>("Tank1Skin1").interactable);
+            Assert.True(Host.Click("Tank0Skin0"));
+            Assert.False(Game.Visible("PlayTank"));
+            Assert.True(Game.Visible("BuyTank"));
             for (int i = 0; i < 14; i++) Assert.True(Host.Click("NextTank"));
             Assert.Equal("Calid ", Text("Title"));
             Assert.True(Host.Click("NextTank"));

@@ -320,6 +320,8 @@ namespace Tankers
 
         public void SelectSkinPrice(int skinIndex)
         {
+            // A tank not yet bought keeps its price panel and no Play button, whatever skin is tapped.
+            if (!unlocked[upgradeIndex]) return;
             priceTxt.transform.parent.gameObject.SetActive(false);
             skinPriceTxt.transform.parent.gameObject.SetActive(true);
             Debug.Log("SelectSkinPrice" + skinIndex);
