@@ -17,7 +17,7 @@ namespace Tankers
     private void Awake()
     {
       // Spawns with a random heading of 0 to 359 degrees, and Direction starts along it.
-      this.transform.eulerAngles = new Vector3(0.0f, 0.0f, (float) Random.Range(0, 360));
+      this.transform.eulerAngles = new Vector3(0.0f, 0.0f, Random.Range(0, 360));
       this.Direction = this.transform.up;
     }
 
@@ -25,8 +25,8 @@ namespace Tankers
     {
       // Tanks spawned more than 20 units from the main player get a cannon strength of 10 to 49,
       // since the int Range excludes its maximum. Nearer ones stay at the minimum of 10.
-      if ((double) Vector3.Distance(this.transform.position, GameManager.MainPlayer.transform.position) > 20.0)
-        this._canonStrength = (float) Random.Range(10, 50);
+      if (Vector3.Distance(this.transform.position, GameManager.MainPlayer.transform.position) > 20)
+        this._canonStrength = Random.Range(10, 50);
       else
         this._canonStrength = 10f;
       // Gives a skin index of 0 to 5 and an id of 0 to 14, because the int Random.Range excludes
@@ -46,18 +46,18 @@ namespace Tankers
         return;
       if (this.Direction != Vector3.zero)
       {
-        // Atan2 gives the heading of Direction in radians from +x, and 57.29578 converts it to
+        // Atan2 gives the heading of Direction in radians from +x, and Mathf.Rad2Deg converts it to
         // degrees. The extra 270 is there because the tank's forward is transform.up, which sits
         // 90 degrees from +x. For example, Direction (1,0) gives 0 + 270, which turns up to face
         // right.
-        float num = Mathf.Atan2(this.Direction.y, this.Direction.x) * 57.29578f;
+        float num = Mathf.Atan2(this.Direction.y, this.Direction.x) * Mathf.Rad2Deg;
         // The lerp factor grows with speed, so at speed times 60 times deltaTime of 1 or more the
         // rotation snaps instead of easing.
         this.transform.rotation = Quaternion.Lerp(this.transform.rotation, Quaternion.Euler(0.0f, 0.0f, num + 270f), Time.deltaTime * (this.speed * 60f));
       }
       base.Update();
       // Direction toward the target is set after base.Update, so the turn shows on the next frame.
-      if ((Object) this.target != (Object) null)
+      if (this.target != null)
         this.Direction = -Vector3.Normalize(this.transform.position - this.target.position);
     }
 
@@ -66,7 +66,7 @@ namespace Tankers
       base.OnCollisionEnter2D(col2d);
       if (col2d.transform.CompareTag("PlayerBullet"))
       {
-        if ((Object) col2d.gameObject.GetComponent<Bullet>().master != (Object) null)
+        if (col2d.gameObject.GetComponent<Bullet>().master != null)
           this.target = col2d.gameObject.GetComponent<Bullet>().master.transform;
         this.EnableShooting(true);
         this.StartCoroutine(this.makeDamage(0.1f, true));
@@ -74,7 +74,7 @@ namespace Tankers
       if (col2d.transform.CompareTag("Player"))
       {
         this.StartCoroutine(this.makeDamage(0.8f, true));
-        this.target = (Transform) null;
+        this.target = null;
         // Killing running tweens first keeps knockback moves from stacking. Each tank is then
         // pushed 3 units apart along the other's Direction over half a second.
         this.transform.DOKill(false);
@@ -86,12 +86,12 @@ namespace Tankers
         this.transform.DOKill(false);
         this.transform.DOMove(this.transform.position + col2d.gameObject.GetComponent<BasePlayer>().Direction * 3f, 0.5f);
         col2d.transform.DOMove(col2d.transform.position - col2d.gameObject.GetComponent<BasePlayer>().Direction * 3f, 0.5f);
-        this.target = (Transform) null;
+        this.target = null;
       }
-      if ((Object) col2d.transform != (Object) null && col2d.transform.CompareTag("border"))
+      if (col2d.transform != null && col2d.transform.CompareTag("border"))
         this.ChangeDirectionRev();
       // The master check keeps a tank's own bullets from damaging it.
-      if (col2d.transform.CompareTag("OppBullet") && (Object) col2d.gameObject.GetComponent<Bullet>().master != (Object) this)
+      if (col2d.transform.CompareTag("OppBullet") && col2d.gameObject.GetComponent<Bullet>().master != this)
       {
         this.target = col2d.transform;
         this.EnableShooting(true);
@@ -109,7 +109,7 @@ namespace Tankers
           this.EnableShooting(true);
           // Random.Range(0,50) yields 0 to 49, so only 24 of 50 outcomes stop shooting after 8
           // seconds. Otherwise firing continues.
-          if ((double) Random.Range(0, 50) > 25.0)
+          if (Random.Range(0, 50) > 25)
             this.Invoke("DisableShooting", 8f);
           this.PlayShootingSound();
         }
@@ -135,7 +135,7 @@ namespace Tankers
 
     public void RemoveTarget()
     {
-      this.target = (Transform) null;
+      this.target = null;
     }
 
     public void DisableShooting()
@@ -164,9 +164,9 @@ namespace Tankers
       this.health = Mathf.Clamp(this.health, 0.0f, this.maxHealth);
       this.progressBar.fillAmount = this.health / this.maxHealth;
       this._collider.enabled = true;
-      if ((double) this.health <= 0.0)
+      if (this.health <= 0)
         this.Die(byplayer);
-      yield return (object) new WaitForSeconds(dealy);
+      yield return new WaitForSeconds(dealy);
     }
 
         private void PlayShootingSound() {
