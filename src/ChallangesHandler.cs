@@ -73,8 +73,7 @@ public class ChallangesHandler : MonoBehaviour
     private void RunTimer()
     {
         ingameDetail.text = "Survive for " + _challanges[challengeLevel].timeToSurvive + " seconds";
-        System.TimeSpan ts = System.TimeSpan.FromSeconds(1);
-        tsp = tsp.Subtract(ts);
+        tsp = tsp.Subtract(System.TimeSpan.FromSeconds(1));
         timerTxt.text = tsp.ToString();
 
         // On success: hide the player, show the result page, grant 200 coins, stop every check and

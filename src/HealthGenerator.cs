@@ -30,16 +30,12 @@ public class HealthGenerator : MonoBehaviour
 
 	Vector3 GetRandomPos()
 	{
-		Vector3 pos = Vector3.zero;
-		pos = new Vector3 (Random.Range(Tankers.GameManager.bounderies[1],Tankers.GameManager.bounderies[0]),Random.Range(Tankers.GameManager.bounderies[3],Tankers.GameManager.bounderies[2]),0);
-		return pos;
+		return new Vector3 (Random.Range(Tankers.GameManager.bounderies[1],Tankers.GameManager.bounderies[0]),Random.Range(Tankers.GameManager.bounderies[3],Tankers.GameManager.bounderies[2]),0);
 	}
 	Vector3 GetRandomPosIn(Vector3 area,int score)
 	{
-		Vector3 pos = Vector3.zero;
 		// Points are kept in the plane z = 0, with a spread of score on each side of the area
 		// centre.
-		pos = new Vector3 (Random.Range(area[0]-score,area[0] + score),Random.Range(area[1]-score,area[1] + score),0);
-		return pos;
+		return new Vector3 (Random.Range(area[0]-score,area[0] + score),Random.Range(area[1]-score,area[1] + score),0);
 	}
 }

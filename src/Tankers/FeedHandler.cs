@@ -52,13 +52,9 @@ namespace Tankers
 
         Vector3 GetRandomPos()
         {
-            Vector3 pos = Vector3.zero;
-
-            pos = new Vector3(Random.Range(GameManager.bounderies[1], GameManager.bounderies[0]),
+            return new Vector3(Random.Range(GameManager.bounderies[1], GameManager.bounderies[0]),
                                 Random.Range(GameManager.bounderies[3], GameManager.bounderies[2]),
                                 0);
-
-            return pos;
         }
 
         void Update()
