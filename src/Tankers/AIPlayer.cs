@@ -29,11 +29,11 @@ namespace Tankers
         this._canonStrength = Random.Range(10, 50);
       else
         this._canonStrength = 10f;
-      // Gives a skin index of 0 to 5 and an id of 0 to 14, because the int Random.Range excludes
+      // Gives a skin index of 0 to 5 and an upgrade of 0 to 14, because the int Random.Range excludes
       // its upper bound.
-      int index = Random.Range(0, 6);
-      int id = Random.Range(0, 15);
-      this.SetSkin(id, index);
+      int skin = Random.Range(0, 6);
+      int upgrade = Random.Range(0, 15);
+      this.SetSkin(upgrade, skin);
       this.RefreshCanonType();
       this.canMove = true;
       this.AssignValues(Random.Range(100, AiHandler.Instance.randMaxScore));
@@ -50,10 +50,10 @@ namespace Tankers
         // degrees. The extra 270 is there because the tank's forward is transform.up, which sits
         // 90 degrees from +x. For example, Direction (1,0) gives 0 + 270, which turns up to face
         // right.
-        float num = Mathf.Atan2(this.Direction.y, this.Direction.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(this.Direction.y, this.Direction.x) * Mathf.Rad2Deg;
         // The lerp factor grows with speed, so at speed times 60 times deltaTime of 1 or more the
         // rotation snaps instead of easing.
-        this.transform.rotation = Quaternion.Lerp(this.transform.rotation, Quaternion.Euler(0.0f, 0.0f, num + 270f), Time.deltaTime * (this.speed * 60f));
+        this.transform.rotation = Quaternion.Lerp(this.transform.rotation, Quaternion.Euler(0.0f, 0.0f, angle + 270f), Time.deltaTime * (this.speed * 60f));
       }
       base.Update();
       // Direction toward the target is set after base.Update, so the turn shows on the next frame.
@@ -99,13 +99,13 @@ namespace Tankers
       }
     }
 
-    private void OnTriggerEnter2D(Collider2D cold)
+    private void OnTriggerEnter2D(Collider2D col)
     {
-      if (cold.CompareTag("Player") && !this.isPlayerTriggered)
+      if (col.CompareTag("Player") && !this.isPlayerTriggered)
       {
         if (this._bullets > 1)
         {
-          this.target = cold.transform;
+          this.target = col.transform;
           this.EnableShooting(true);
           // Random.Range(0,50) yields 0 to 49, so only 24 of 50 outcomes stop shooting after 8
           // seconds. Otherwise firing continues.
@@ -119,18 +119,18 @@ namespace Tankers
           this._bullets += 20;
         }
       }
-      if (cold.CompareTag("Opponent"))
+      if (col.CompareTag("Opponent"))
       {
-        this.target = cold.transform;
+        this.target = col.transform;
         this.EnableShooting(true);
         this.Invoke("DisableShooting", 8f);
         if (this._bullets < 1) {
           this._bullets += 20;
         }
       }
-      if (!cold.CompareTag("CanonFeed") && !cold.CompareTag("BulletFeed"))
+      if (!col.CompareTag("CanonFeed") && !col.CompareTag("BulletFeed"))
         return;
-      this.target = cold.transform;
+      this.target = col.transform;
     }
 
     public void RemoveTarget()
@@ -155,7 +155,7 @@ namespace Tankers
       LeanPool.Despawn(this.gameObject);
     }
 
-    private IEnumerator makeDamage(float dealy = 2f, bool byplayer = false)
+    private IEnumerator makeDamage(float delay = 2f, bool byplayer = false)
     {
       mainMat.DOBlendableColor(Color.red, 0.5f).From(true);
       this.health -= 5f;
@@ -166,7 +166,7 @@ namespace Tankers
       this._collider.enabled = true;
       if (this.health <= 0)
         this.Die(byplayer);
-      yield return new WaitForSeconds(dealy);
+      yield return new WaitForSeconds(delay);
     }
 
         private void PlayShootingSound() {

@@ -122,10 +122,10 @@ namespace Tankers
         /// The first argument picks the upgrade tier and the second picks the body variant inside
         /// that tier.
         /// </summary>
-        public void SetSkin(int skin, int serial)
+        public void SetSkin(int upgrade, int skin)
         {
-            skinIndex = serial;
-            upgradeIndex = skin;
+            skinIndex = skin;
+            upgradeIndex = upgrade;
             tankSkinLoop[0] = UpgradeHandler.Instance.skinUpgrades[upgradeIndex].bodies[skinIndex].bodySkins[0];
             tankSkinLoop[1] = UpgradeHandler.Instance.skinUpgrades[upgradeIndex].bodies[skinIndex].bodySkins[1];
             bulletSkin = UpgradeHandler.Instance.skinUpgrades[upgradeIndex].bulletSkin;
@@ -324,7 +324,7 @@ namespace Tankers
         /// Turns every child BoxCollider2D off for the delay, then back on, for a short period of
         /// invulnerability.
         /// </summary>
-        public IEnumerator DiactiveAndActive(float dealy = 2)
+        public IEnumerator DiactiveAndActive(float delay = 2)
         {
             BoxCollider2D[] cols = GetComponentsInChildren<BoxCollider2D>();
             foreach (BoxCollider2D col in cols)
@@ -332,7 +332,7 @@ namespace Tankers
                 col.enabled = false;
             }
 
-            yield return new WaitForSeconds(dealy);
+            yield return new WaitForSeconds(delay);
 
             foreach (BoxCollider2D col in cols)
             {
