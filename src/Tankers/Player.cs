@@ -20,7 +20,7 @@ namespace Tankers
 		bool isEneded;
 		public LeftJoystick leftJoystick;
 		Vector3 input01, input02;
-		float _time2;
+		float regenTime;
 		RaycastHit2D hit;
 		RaycastHit2D[] fHits, sHits;
 		public float val;
@@ -113,12 +113,12 @@ namespace Tankers
 			base.Direction = base.transform.up;
 
 			base.Update ();
-			_time2 += Time.deltaTime;
-			// Regains 3 health every _interval2 seconds, which is 1, and never goes above
+			regenTime += Time.deltaTime;
+			// Regains 3 health every regenInterval seconds, which is 1, and never goes above
 			// maxHealth.
-			if(_time2 >= _interval2 && health < maxHealth)
+			if(regenTime >= regenInterval && health < maxHealth)
 			{
-				_time2 = 0;
+				regenTime = 0;
 				health+=3;
 
 				health = Mathf.Clamp (health, 0, maxHealth);
@@ -170,7 +170,7 @@ namespace Tankers
 			SoundManager.obj.PlaySource3Clip (1,0," no char sound");
 			_collider.enabled = false;
 			// The explosion copy is kept so it can be destroyed once the death page is shown.
-			GameObject explose = Instantiate(GameManager.Instance.explosion.gameObject , transform.position, Quaternion.identity);
+			GameObject explosionCopy = Instantiate(GameManager.Instance.explosion.gameObject , transform.position, Quaternion.identity);
 
 			_body.enabled = false;
 			topSkin.enabled = false;
@@ -187,9 +187,9 @@ namespace Tankers
 			// StoreManager.
 			UIHandler.Instance.pagesInfo [1].fields [2].text = "Coins : "+Score*2;
 			StoreManager.AddCoins (Score *2,false);
-			UIHandler.lastcore = Score;
+			UIHandler.lastScore = Score;
 			gameObject.SetActive (false);
-			Destroy (explose);
+			Destroy (explosionCopy);
 			// Reset only after the result fields are filled, because they read Score.
 			Score = 0;
 
@@ -212,7 +212,7 @@ namespace Tankers
 		}
 
 		//-------------------------------------------Combat------------------------------------------
-		IEnumerator makeDamage(float dealy = 2)
+		IEnumerator makeDamage(float delay = 2)
 		{
 			mainMat.DOBlendableColor (Color.red, 0.5f).From (true);
 			// Each hit removes 4 health; health is clamped at 0 so the death check below triggers
@@ -296,6 +296,6 @@ namespace Tankers
 				}
 			}
 		}
-		float _interval2 = 1;
+		float regenInterval = 1;
 	}
 }

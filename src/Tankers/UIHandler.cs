@@ -35,7 +35,7 @@ namespace Tankers
         #endregion
 
         #region Private variables
-        public static int lastcore;
+        public static int lastScore;
         [SerializeField] private Text[] storeItems;
         static int _menuShowed;
         [SerializeField] private Player _player;
@@ -123,7 +123,7 @@ namespace Tankers
             {
 
                 pagesInfo[0].fields[0].text = "Your best Score : " + PlayerPrefs.GetInt("bestScore").ToString();
-                pagesInfo[0].fields[1].text = "Your last Score : " + lastcore;
+                pagesInfo[0].fields[1].text = "Your last Score : " + lastScore;
 
                 SoundManager.obj.MUSICSOURCE[0].volume = 1;
                 SoundManager.obj.PlaySource1Clip(0, 0);
