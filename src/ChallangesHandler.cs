@@ -24,7 +24,7 @@ public class ChallangesHandler : MonoBehaviour
     }
 
 
-    System.TimeSpan tsp;
+    System.TimeSpan timeLeft;
 
     public void StartChallenge()
     {
@@ -47,8 +47,8 @@ public class ChallangesHandler : MonoBehaviour
         Debug.Log("challenge level " + challengeLevel);
         if (_challanges[challengeLevel].timeToSurvive > 0)
         {
-            tsp = new System.TimeSpan(0, 0, _challanges[challengeLevel].timeToSurvive);
-            timerTxt.text = tsp.ToString();
+            timeLeft = new System.TimeSpan(0, 0, _challanges[challengeLevel].timeToSurvive);
+            timerTxt.text = timeLeft.ToString();
 
             // Checks start at 6 s, just after the briefing leaves, and repeat every second.
             InvokeRepeating("RunTimer", 6, 1);
@@ -73,12 +73,12 @@ public class ChallangesHandler : MonoBehaviour
     private void RunTimer()
     {
         ingameDetail.text = "Survive for " + _challanges[challengeLevel].timeToSurvive + " seconds";
-        tsp = tsp.Subtract(System.TimeSpan.FromSeconds(1));
-        timerTxt.text = tsp.ToString();
+        timeLeft = timeLeft.Subtract(System.TimeSpan.FromSeconds(1));
+        timerTxt.text = timeLeft.ToString();
 
         // On success: hide the player, show the result page, grant 200 coins, stop every check and
         // save the next level.
-        if (tsp.TotalSeconds <= 0)
+        if (timeLeft.TotalSeconds <= 0)
         {
             GameManager.MainPlayer.hideplayer();
             UIHandler.Instance.ShowPage(7);

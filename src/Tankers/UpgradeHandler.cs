@@ -227,10 +227,10 @@ namespace Tankers
             {
                 // int.Parse throws FormatException if the label holds anything other than an
                 // integer.
-                int count = int.Parse(txt.text);
-                if (StoreManager.GetCoins() >= count)
+                int cost = int.Parse(txt.text);
+                if (StoreManager.GetCoins() >= cost)
                 {
-                    StoreManager.DeductCoins(count);
+                    StoreManager.DeductCoins(cost);
                     unlocked[cur] = true;
                     PlayerPrefsX.SetBoolArray(GameEnums.charactersBought, unlocked);
 
@@ -296,10 +296,10 @@ namespace Tankers
             }
             else
             {
-                int count = int.Parse(txt.text);
-                if (StoreManager.GetCoins() >= count)
+                int cost = int.Parse(txt.text);
+                if (StoreManager.GetCoins() >= cost)
                 {
-                    StoreManager.DeductCoins(count);
+                    StoreManager.DeductCoins(cost);
                     unlockedSkins[serial] = true;
                     PlayerPrefsX.SetBoolArray(GameEnums.skinsBought, unlockedSkins);
 
