@@ -19,7 +19,7 @@ namespace Tankers
 		bool isStarted ;
 		bool isEneded;
 		public LeftJoystick leftJoystick;
-		Vector3 input01, input02;
+		Vector3 lastInput, input02;
 		float regenTime;
 		RaycastHit2D hit;
 		RaycastHit2D[] fHits, sHits;
@@ -97,7 +97,7 @@ namespace Tankers
 			{
 				// The last non-zero input is kept, so the tank keeps its heading while the stick
 				// is released.
-				input01 = leftJoystick.GetInputDirection();
+				lastInput = leftJoystick.GetInputDirection();
 				canMove = true;
 					SoundManager.obj.PlayPlayerMotionSound();
 			}else
@@ -108,7 +108,7 @@ namespace Tankers
 
 		// Atan2 of (x, y), negated, turns the stick direction into a z rotation where up on the
 		// stick is 0 degrees. The tank eases toward it at a rate of 10 per second.
-		base.transform.rotation = Quaternion.Lerp (base.transform.rotation,Quaternion.Euler(new Vector3(base.transform.eulerAngles.x,base.transform.eulerAngles.y,Mathf.Atan2(input01.x, input01.y) * Mathf.Rad2Deg* -1f)),Time.deltaTime*10);
+		base.transform.rotation = Quaternion.Lerp (base.transform.rotation,Quaternion.Euler(new Vector3(base.transform.eulerAngles.x,base.transform.eulerAngles.y,Mathf.Atan2(lastInput.x, lastInput.y) * Mathf.Rad2Deg* -1f)),Time.deltaTime*10);
 
 			base.Direction = base.transform.up;
 
