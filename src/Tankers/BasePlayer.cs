@@ -114,7 +114,6 @@ namespace Tankers
 
 
             Score = _score;
-            _bullets = _bullets;
         }
 
 
