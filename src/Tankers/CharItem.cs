@@ -26,8 +26,6 @@ namespace Tankers
 
         public void Refresh()
         {
-            Color color = Color.grey;
-
             for (int s = 0; s < skinbuttons.Length; s++)
             {
                 // Needs as many bodies and topSkins for this serial as there are buttons, or the
@@ -36,8 +34,6 @@ namespace Tankers
                 skinbuttons[s].transform.Find("Skin").transform.Find("Top").GetComponent<Image>().sprite = UpgradeHandler.Instance.skinUpgrades[serial].topSkins[s];
                 // The whole row is locked or unlocked by the tier, not by the individual skin.
                 skinbuttons[s].interactable = UpgradeHandler.Instance.unlocked[serial];
-
-                Image[] imgs = skinbuttons[s].GetComponentsInChildren<Image>();
 
                 if (UpgradeHandler.Instance.unlocked[serial])
                 {
